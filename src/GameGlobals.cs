@@ -110,6 +110,23 @@ public static class GameGlobals
 
     public static bool checkedForAlertThisSession = false; 	// Indicates if the Achievment and Mission function was run
 
+    // Values of gameType
+    public static class GameType
+    {
+        public const int SinglePlayer = 0;
+        public const int LapTimeTrial = SinglePlayer;
+        public const int race = SinglePlayer;
+        public const int Multiplayer = 3;
+        public const int MultiPlayerOnline = Multiplayer;
+    }
+
+    // Values of levelState
+    public static class LevelState
+    {
+        public const int ingame = 1;
+        public const int Finished = 2;
+    }
+
     // Setup stuff!
     public static void GameSetup()
     {
