@@ -106,7 +106,7 @@ namespace Stubs
 				if (!b.started && b.isActiveAndEnabled)
 				{
 					b.started = true;
-					if (Call(b, "Start", Array.Empty<object>()) is IEnumerator routine) StartCoroutine(b, routine);
+					if (Find(b.GetType(), "Start") != null && Call(b, "Start", Array.Empty<object>()) is IEnumerator routine) StartCoroutine(b, routine);
 				}
 
 			fixedAccumulator += Time.deltaTime;
@@ -176,7 +176,7 @@ namespace Stubs
 		{
 			if (b.awoken || b.destroyed) return;
 			b.awoken = true;
-			Call(b, "Awake", Array.Empty<object>());
+			if (Find(b.GetType(), "Awake") != null) Call(b, "Awake", Array.Empty<object>());
 		}
 
 		internal static void ScheduleDestroy(Object obj)
@@ -284,10 +284,15 @@ namespace Stubs
 		{
 			MethodInfo m = Find(target.GetType(), method);
 			if (m == null) { LogError("Method " + method + " not found on " + target); return null; }
-			object[] actual = m.GetParameters().Length == args.Length ? args : m.GetParameters().Length == 0 ? Array.Empty<object>() : args;
+			ParameterInfo[] ps = m.GetParameters();
+			object[] actual = ps.Length == 0 ? Array.Empty<object>() : args.Select((a, i) => a is string text && i < ps.Length && ps[i].ParameterType != typeof(string) && ps[i].ParameterType != typeof(object)
+				? Convert.ChangeType(text, ps[i].ParameterType, System.Globalization.CultureInfo.InvariantCulture) : a).ToArray();
 			try { return m.Invoke(target, actual); }
 			catch (TargetInvocationException e) { LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace); return null; }
 		}
+
+		/// <summary>Calls the method on every script of the object that has it; false when none has.</summary>
+		public static bool Send(GameObject go, string method, params object[] args) => SendMessage(go, method, args, false);
 
 		internal static bool SendMessage(GameObject go, string method, object[] args, bool requireReceiver)
 		{
