@@ -68,6 +68,7 @@ public static class Achievements {
     static public void CheckAchivementCompletedSinglePlayerRace()
     {
 		numberOfSinglePlayerRacesCompleted++;
+		PlayerPrefs.SetInt("numberOfSinglePlayerRacesCompleted", numberOfSinglePlayerRacesCompleted);
 		// Highest tier is checked first, so a count reaching 10 sets level 2 directly. The !=
 		// check keeps a tier from being awarded twice.
 		if (numberOfSinglePlayerRacesCompleted >= 50) 
@@ -83,7 +84,6 @@ public static class Achievements {
 			if (achivementLevel_DriverLicense != 1)
 				AchivementCompleted("Driver License", 1);
 		}
-		PlayerPrefs.SetInt("numberOfSinglePlayerRacesCompleted", numberOfSinglePlayerRacesCompleted);
     }
 
 	static public void CheckAchivementAnyRaceStart()
@@ -108,6 +108,7 @@ public static class Achievements {
 
 	static public void OnLocalNewRecord(){
 		numberOfLocalRecordsSet++;
+		PlayerPrefs.SetInt("numberOfLocalRecordsSet", numberOfLocalRecordsSet);
 
 		if (numberOfLocalRecordsSet >= 30) 
 		{
@@ -122,7 +123,6 @@ public static class Achievements {
 			if (achivementLevel_TimeBandit != 1)
 				AchivementCompleted("Time Bandit", 1);
 		}
-		PlayerPrefs.SetInt("numberOfLocalRecordsSet", numberOfLocalRecordsSet);
 	}
 
 }

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Stubs;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A fresh device and fresh game statics for each test, as a new install would have.</summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string Device = Path.Combine(Path.GetTempPath(), "trafficrace-tests", Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		Environment.SetEnvironmentVariable("STUBS_WEB", null);
+		Engine.Reset(Device);
+		Engine.Platform = RuntimePlatform.LinuxPlayer;
+		ResetStatics();
+	}
+
+	static readonly Dictionary<FieldInfo, object> initial = new[] { typeof(GameGlobals), typeof(Achievements) }
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+
+	/// <summary>The game's statics as at start; lists are made anew.</summary>
+	static void ResetStatics()
+	{
+		foreach (var pair in initial)
+			pair.Key.SetValue(null, pair.Value is string || pair.Value is ValueType || pair.Value == null ? pair.Value : Activator.CreateInstance(pair.Value.GetType()));
+	}
+
+	/// <summary>The same device after the game is closed and opened again.</summary>
+	protected void Restart()
+	{
+		PlayerPrefs.Save();
+		Engine.Reset(Device);
+		ResetStatics();
+	}
+
+	public void Dispose()
+	{
+		if (Directory.Exists(Device)) Directory.Delete(Device, true);
+	}
+}
