@@ -47,6 +47,7 @@ public class AISpawnHandler : MonoBehaviour {
 
 		playerGameObject = GameObject.FindGameObjectWithTag("Player");
         numberOfAICarsToUse = GameGlobals.aiNumberOfCarsToSpawn;
+        aiSpawnRate = GameGlobals.aiSpawnRate;
 		if(GameGlobals.isMainMenuActive == false)
         {
             GameObject waypointRootObj = GameObject.Find("AIWayPointRoot");

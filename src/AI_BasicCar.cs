@@ -51,6 +51,9 @@ public class AI_BasicCar : MonoBehaviour {
 	public float maxTorque  = 20f;
 
 	public float closestDistanceToObstacle = 1000;
+
+	GameObject playerCar;
+	GameObject aiSpawnHandler;
 	
 	void Start (){	
 		GetComponent<Rigidbody>().centerOfMass = centerOfMass;
@@ -72,6 +75,13 @@ public class AI_BasicCar : MonoBehaviour {
 		UpdateWheelModelRotation (ref frontRightWheel, ref frontRightWheelModel, ref frontRightWheelForwardRotation);
 		UpdateWheelModelRotation (ref rearLeftWheel, ref rearLeftWheelModel, ref backLeftWheelForwardRotation);
 		UpdateWheelModelRotation (ref rearRightWheel, ref rearRightWheelModel, ref backRightWheelForwardRotation);
+
+		// Left far behind: back to the spawn handler's pool
+		if (playerCar != null && (playerCar.transform.position - transform.position).sqrMagnitude > GameGlobals.aiMaxDistanceSqr) {
+			gameObject.tag = "AICar_Available";
+			aiSpawnHandler.SendMessage("AICarDestroyed");
+			gameObject.SetActive(false);
+		}
 	}
 
 	void Accelerate() {
@@ -307,6 +317,16 @@ public class AI_BasicCar : MonoBehaviour {
 		}
 	}
 	
+	void SetPlayerCar(GameObject player)
+	{
+		playerCar = player;
+	}
+
+	void SetAISpawnHandler(GameObject spawnHandler)
+	{
+		aiSpawnHandler = spawnHandler;
+	}
+
 	void SetCurrentWayPoint(int waypointNumber)
 	{
         currentWaypoint = waypointNumber;

@@ -86,9 +86,51 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = ~4;
 
-		/// <summary>Called each fixed step; motion is left to the code that sets transforms.</summary>
-		internal static event Action<float> Stepped;
-		internal static void Step(float dt) => Stepped?.Invoke(dt);
+		const float WheelBase = 2.6f;
+
+		/// <summary>
+		/// Plain kinematic motion, each fixed step: wheel torque, brake torque and steer angle (or a
+		/// vehicle controller's inputs) change a body's speed and heading, and it moves by its velocity.
+		/// No tyres, no collisions.
+		/// </summary>
+		internal static void Step(float dt)
+		{
+			foreach (GameObject go in Stubs.Engine.SceneObjects)
+			{
+				Rigidbody body = go.GetComponent<Rigidbody>();
+				if (body == null || body.isKinematic || !go.activeInHierarchy) continue;
+				Transform t = go.transform;
+				float speed = Vector3.Dot(body.velocity, t.forward), accel = 0f, brake = 0f, steer = 0f;
+				bool driven = false;
+				foreach (WheelCollider w in go.GetComponentsInChildren<WheelCollider>())
+				{
+					if (!w.enabled) continue;
+					driven = true;
+					accel += w.motorTorque * 0.05f;
+					brake += w.brakeTorque * 0.0005f;
+					if (Math.Abs(w.steerAngle) > Math.Abs(steer)) steer = w.steerAngle;
+				}
+				EVP.VehicleController controller = go.GetComponent<EVP.VehicleController>();
+				if (controller != null && controller.enabled)
+				{
+					driven = true;
+					accel = Mathf.Clamp(controller.throttleInput, -1f, 1f) * 6f;
+					brake = Mathf.Clamp01(controller.brakeInput) * 10f;
+					steer = Mathf.Clamp(controller.steerInput, -1f, 1f) * 35f;
+				}
+				if (driven)
+				{
+					speed += accel * dt;
+					speed = speed > 0 ? Math.Max(0f, speed - brake * dt) : Math.Min(0f, speed + brake * dt);
+					float yaw = speed * (float)Math.Tan(steer * Mathf.Deg2Rad) / WheelBase * Mathf.Rad2Deg * dt;
+					t.rotation = Quaternion.AngleAxis(yaw, Vector3.up) * t.rotation;
+					body.velocity = t.forward * speed;
+					foreach (WheelCollider w in go.GetComponentsInChildren<WheelCollider>())
+						w.rpm = speed / (2 * Mathf.PI * w.radius) * 60f;
+				}
+				t.position += body.velocity * dt;
+			}
+		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
