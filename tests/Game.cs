@@ -46,3 +46,23 @@ public abstract class GameTest : IDisposable
 		if (Directory.Exists(Device)) Directory.Delete(Device, true);
 	}
 }
+
+/// <summary>A scene played through the host example's own builders and commands, stepped with a fixed time step.</summary>
+public abstract class HostTest : GameTest
+{
+	protected Host host;
+
+	/// <summary>Opens the game at that scene on this device, with what the test stored beforehand.</summary>
+	protected void Start(string scene)
+	{
+		PlayerPrefs.Save();
+		host = new Host(Device, scene);
+	}
+
+	protected string Play(params string[] commands) => string.Concat(commands.Select(c => host.Execute(c)));
+
+	protected static GameObject Active(string path) => Host.Find(path);
+
+	/// <summary>Exceptions and missing receivers logged by the frame loop.</summary>
+	protected static string[] Faults => Engine.Errors.Where(e => e.Contains("Exception") || e.Contains("no receiver") || e.Contains("not found")).ToArray();
+}
