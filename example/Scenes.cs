@@ -114,7 +114,7 @@ public static class Scenes
 		network.wheelRL = Obj("WheelRL", car.transform).transform;
 		var closePass = Obj("ClosePass", car.transform);
 		closePass.tag = "Audio";
-		Box(closePass, new Vector3(8f, 2f, 6f), true);
+		Box(closePass, new Vector3(4f, 2f, 6f), true);
 		Add<AudioSource>(closePass).clip = new AudioClip("ClosePass", 1f);
 		Add<ClosePass>(closePass);
 		return car;
@@ -290,7 +290,7 @@ public static class Scenes
 			for (int i = 1; i <= 2; i++)
 			{
 				var car = Obj("RaceAI" + i);
-				car.transform.position = OnTrack(-3f * i, TrackRadius + 3.5f * (i - 1));
+				car.transform.position = OnTrack(-1f, TrackRadius + 3.5f * i);
 				car.transform.rotation = Quaternion.LookRotation(OnTrack(10f) - OnTrack(0f));
 				Add<Rigidbody>(car);
 				Box(car, new Vector3(1.8f, 1.4f, 4.2f), false);
