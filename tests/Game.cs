@@ -41,7 +41,7 @@ public abstract class GameTest : IDisposable
 		ResetStatics();
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		if (Directory.Exists(Device)) Directory.Delete(Device, true);
 	}
