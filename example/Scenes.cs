@@ -211,7 +211,7 @@ public static class Scenes
 		Fill(Add<SetupDriverGUIHandler>(panels["uiPanelSetupDriver"].gameObject)).driverName.text = "Drivers name";
 		Fill(Add<MainMenuSelectLevelGUIHandler>(panels["uiPanelSelectLevel"].gameObject));
 		Fill(Add<MainMenuAchievementHandler>(panels["uiPanelAchievements"].gameObject));
-		Add<PhotonView>(panels["uiPanelMultiplayerLobby"].gameObject);
+		Add<PhotonView>(panels["uiPanelMultiplayerLobby"].gameObject).viewID = 1;
 		var lobby = Fill(Add<NetworkLobbyHandler>(panels["uiPanelMultiplayerLobby"].gameObject));
 		lobby.uiPanelVS.gameObject.SetActive(false);
 		lobby.uiPanelLoading.gameObject.SetActive(false);
@@ -333,7 +333,7 @@ public static class Scenes
 		var countDown = Obj("CountDown", ui.uiPanelHUD.transform);
 		Add<UILabel>(countDown);
 		Add<TweenScale>(countDown);
-		Add<PhotonView>(countDown);
+		Add<PhotonView>(countDown).viewID = 2;
 		Fill(Add<CountDownHandler>(countDown)).uiLabelWaitingForOpponent.gameObject.SetActive(false);
 
 		ui.uiLabelLapCompleted = Add<UILabel>(Obj("uiLabelLapCompleted", ui.uiPanelHUD.transform));

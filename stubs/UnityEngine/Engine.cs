@@ -381,6 +381,9 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
+		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		/// <summary>Real seconds since the process started.</summary>
+		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 	}
 
 	public static class Input
