@@ -89,7 +89,6 @@ namespace UnityEngine
 
 		IEnumerable<Component> Live => components.Where(c => !c.destroyed);
 		public T GetComponent<T>() => Live.OfType<T>().FirstOrDefault();
-		public Component GetComponent(Type type) => Live.FirstOrDefault(type.IsInstanceOfType);
 		public Component GetComponent(string typeName) => Live.FirstOrDefault(c => c.GetType().Name == typeName);
 		public T[] GetComponents<T>() => Live.OfType<T>().ToArray();
 
@@ -147,7 +146,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, Array.Empty<object>()));
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public sealed class Coroutine
@@ -174,8 +172,6 @@ namespace UnityEngine
 
 		public Transform parent { get => parentTransform; set => SetParent(value); }
 		public Transform root => parentTransform == null ? this : parentTransform.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 
 		public void SetParent(Transform newParent) => SetParent(newParent, true);
 		public void SetParent(Transform newParent, bool worldPositionStays)
@@ -208,7 +204,6 @@ namespace UnityEngine
 			Vector3 local = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
 			return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);

@@ -53,7 +53,6 @@ namespace Stubs
 		}
 
 		public static void RegisterScene(string name, Action build) => scenes[name] = build;
-		public static bool HasScene(string name) => scenes.ContainsKey(name);
 		public static void RegisterResource(string name, GameObject prefab) => resources[name] = MakePrefab(prefab);
 
 		/// <summary>Takes an object and its children out of the scene, as a prefab asset that Instantiate copies.</summary>
@@ -134,12 +133,6 @@ namespace Stubs
 				pendingScene = null;
 				LoadScene(name);
 			}
-		}
-
-		/// <summary>Runs frames of dt seconds for that long.</summary>
-		public static void Run(float seconds, float dt = 1f / 60f)
-		{
-			for (int i = 0, n = (int)Math.Round(seconds / dt); i < n; i++) Step(dt);
 		}
 
 		static MonoBehaviour[] Live() => behaviours.Where(b => !b.destroyed).ToArray();
@@ -336,7 +329,6 @@ namespace Stubs
 				bool ready = wait switch
 				{
 					WWW www => www.isDone,
-					WaitForSeconds w => Time.time >= w.until,
 					Coroutine inner => inner.done,
 					AsyncOperation op => op.isDone,
 					_ => true,
@@ -366,12 +358,6 @@ namespace UnityEngine
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WP8Player, WSAPlayerX86, WSAPlayerX64, WSAPlayerARM }
 
 	public enum KeyCode { None, Escape, Space, Return, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow, DownArrow, LeftArrow, RightArrow }
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float until;
-		public WaitForSeconds(float seconds) { until = Time.time + seconds; }
-	}
 
 	public static class Time
 	{
@@ -438,10 +424,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; private set; } = 800;
-		public static int height { get; private set; } = 480;
-		public static bool fullScreen { get; private set; }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		/// <summary>There is no screen here to resize.</summary>
+		public static void SetResolution(int w, int h, bool full) { }
 	}
 
 	public static class SystemInfo
@@ -507,8 +491,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteKey(string key) => Values.Remove(key);
-		public static void DeleteAll() => Values.Clear();
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 		public static float GetFloat(string key) => GetFloat(key, 0f);

@@ -11,9 +11,7 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public Vector3 centerOfMass;
-		public float mass = 1f;
 		public bool useGravity = true;
-		public bool isKinematic;
 
 		public void AddForce(Vector3 force) { }
 		public void AddForceAtPosition(Vector3 force, Vector3 position) { }
@@ -52,9 +50,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider;
-		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-		public Vector3 relativeVelocity;
 	}
 
 	public class Joint : Component { }
@@ -98,7 +93,7 @@ namespace UnityEngine
 			foreach (GameObject go in Stubs.Engine.SceneObjects)
 			{
 				Rigidbody body = go.GetComponent<Rigidbody>();
-				if (body == null || body.isKinematic || !go.activeInHierarchy) continue;
+				if (body == null || !go.activeInHierarchy) continue;
 				Transform t = go.transform;
 				float speed = Vector3.Dot(body.velocity, t.forward), accel = 0f, brake = 0f, steer = 0f;
 				bool driven = false;

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public float mipMapBias;
 	}
 
-	public class Texture2D : Texture { }
 	public class RenderTexture : Texture { }
 	public class Sprite : Object { }
 
@@ -76,13 +75,11 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop;
-		public float volume = 1f;
 		float startedAt = float.NaN;
 		float playLength;
 
-		/// <summary>True from the start until the clip's length has played (always, when looping).</summary>
-		public bool isPlaying => !float.IsNaN(startedAt) && Time.unscaledTime >= startedAt && (loop || Time.unscaledTime < startedAt + playLength);
+		/// <summary>True from the start until the clip's length has played.</summary>
+		public bool isPlaying => !float.IsNaN(startedAt) && Time.unscaledTime >= startedAt && Time.unscaledTime < startedAt + playLength;
 
 		public void Play() => PlayDelayed(0f);
 		public void PlayDelayed(float delay)
