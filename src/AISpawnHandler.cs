@@ -148,9 +148,9 @@ public class AISpawnHandler : MonoBehaviour {
 				car.SetActive(true);
 				car.transform.position = wayPoints[randomWaypoint].position;
                 Vector3 waypointDirection = Vector3.zero;
-                // The last two waypoints face waypoint 0. With 10 waypoints, index 8 faces
+                // The route loops: the last waypoint faces waypoint 0. With 10 waypoints, index 9 faces
                 // waypoint 0.
-                if (randomWaypoint + 1 < (wayPoints.Length - 1))
+                if (randomWaypoint + 1 < wayPoints.Length)
                 {
                     waypointDirection = wayPoints[randomWaypoint + 1].position;
                 }

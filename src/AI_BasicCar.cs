@@ -115,9 +115,9 @@ public class AI_BasicCar : MonoBehaviour {
 		if (closestDistanceToObstacle < 10)
 		{
 			// Down to 10 m
-			float percentage = 1.0f / (closestDistanceToObstacle - 3);
+			float percentage = 1.0f / Mathf.Max(closestDistanceToObstacle - 3, 1f);
 			// Brake harder the closer the car ahead: 8 m gives 0.2, 5 m gives 0.5, 4 m or less
-			// clamps to 1.
+			// gives 1.
 			percentage = Mathf.Clamp01(percentage);
 			// A negative throttle becomes brake torque of 10000 times its size, so 0.5 gives 5000.
 			throttleInput = percentage * -1f;

@@ -42,10 +42,10 @@ public class CountDownHandler : Photon.MonoBehaviour
 		}
 		else // NOT multiplayerONLINE, so start it on local timing
 		{
-			// Example: loaded at t = 10, start at 15. Ticks begin once 4 s or less remain, so 3,
-			// 2, 1 and GO play about a second apart from t ≈ 11, and the race starts one tick
-			// after GO, near t = 15.
-			gameStartAtTime = Time.time+5;
+			// Example: loaded at t = 10, start at 14. Ticks begin once 4 s or less remain, so 3,
+			// 2, 1 and GO play about a second apart from t = 10, and the race starts one tick
+			// after GO, near t = 14.
+			gameStartAtTime = Time.time+4;
 		}
 	}
 

@@ -401,7 +401,7 @@ public static class GameGlobals
         }
 
         // Calc points
-        playerScore = (int)(10000f - levelRaceDurationTime);
+        playerScore = 10000 - (int)levelRaceDurationTime;
         levelState = 2;
 
         // missionCompleted

@@ -268,8 +268,8 @@ public class InGameGUIHandler : MonoBehaviour
 		if(PlayerPrefs.HasKey("BestTime_" + GameGlobals.gameAndLevelName))
 		{
 			uiLabelBestTime.text = "BEST: " + (PlayerPrefs.GetInt("BestTime_" + GameGlobals.gameAndLevelName)/60).ToString("00") + ":" + (PlayerPrefs.GetInt("BestTime_" + GameGlobals.gameAndLevelName)%60).ToString("00");
-			// The comparison uses levelRaceDurationTime while the stored value is time, so both
-			// must describe the same race time in whole seconds.
+			// The comparison uses levelRaceDurationTime while the stored value is time; both
+			// describe the same race time in whole seconds.
 			if(GameGlobals.levelRaceDurationTime < PlayerPrefs.GetInt("BestTime_" + GameGlobals.gameAndLevelName))
 			{
 				PlayerPrefs.SetInt("BestTime_" + GameGlobals.gameAndLevelName, time);

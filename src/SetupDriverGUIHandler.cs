@@ -74,8 +74,7 @@ public class SetupDriverGUIHandler : MonoBehaviour {
 	
 	public void OnNextFlag(){
 		
-		// The last sprite in the list is never reached by stepping forward.
-		if((currentSelectedFlagIndex + 1) < listFlags.size - 1){
+		if((currentSelectedFlagIndex + 1) < listFlags.size){
 			currentSelectedFlagIndex++;
 			country = listFlags[currentSelectedFlagIndex];
 			UpdateFlag();

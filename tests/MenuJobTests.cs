@@ -35,10 +35,12 @@ public class MenuJobTests : HostTest
 		Start("MainMenu");
 		Play("wait 0.1", "click uiPanelSetupDriver OnPrevFlag", "click uiPanelSetupDriver OnPrevFlag", "click uiPanelSetupDriver OnNextFlag");
 		Assert.Equal("no", Active("uiContryLabel").GetComponent<UILabel>().text);
-		Assert.Equal("no", Active("uiSpriteFlag").GetComponent<UISprite>().spriteName);
+		// Next reaches the atlas's last flag and stops there.
+		Play("click uiPanelSetupDriver OnNextFlag", "click uiPanelSetupDriver OnNextFlag", "click uiPanelSetupDriver OnNextFlag");
+		Assert.Equal("us", Active("uiSpriteFlag").GetComponent<UISprite>().spriteName);
 		Play("type driverName Ann", "click uiPanelSetupDriver OnSave", "click uiPanelSetupDriver OnDriverClose");
 		Assert.Equal("Ann", PlayerPrefs.GetString("playerName"));
-		Assert.Equal("no", PlayerPrefs.GetString("CountryCode"));
+		Assert.Equal("us", PlayerPrefs.GetString("CountryCode"));
 
 		Assert.NotNull(Active("uiPanelInputMode"));
 		Play("click uiPanelInputMode InputTouch");

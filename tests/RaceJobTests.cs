@@ -22,15 +22,14 @@ public class RaceJobTests : HostTest
 		PlayerPrefs.SetString("SelectedCar", "MAXI");
 		PlayerPrefs.SetString("MAXI_color", "0000FFFF");
 		Start("RoundHill");
-		Play("wait 0.1");
+		Play("wait 1", "load RoundHill", "wait 0.1");
 		Assert.Equal("EDY_MiniCooper(Clone)", GameGlobals.playerCar.name);
 		Assert.Equal(Color.blue, GameGlobals.playerCar.GetComponentInChildren<Renderer>().materials[0].color);
 		Assert.Equal("CheckPoint1", GameGlobals.currentTarget.name);
 		Assert.Equal("LAP\\n0/2", Text("uiLabelLapCounter").Replace("\n", "\\n"));
 
-		Play("wait 1.5");
 		Assert.Equal("3", Text("CountDown"));
-		Play("wait 3");
+		Play("wait 3.2");
 		Assert.Equal("GO", Text("CountDown"));
 		Play("wait 1");
 		Assert.Null(Active("CountDown"));
@@ -46,8 +45,7 @@ public class RaceJobTests : HostTest
 		Assert.Equal(GameGlobals.LevelState.Finished, GameGlobals.levelState);
 
 		Play("wait 3.1", "click uiPanelFinished OnStartCoinAnimation", "click uiPanelFinished CoinAnimationCompleted", "wait 3.1");
-		int seconds = 10000 - GameGlobals.playerScore;
-		Assert.Equal("TIME: 00:0" + seconds, Text("uiLabelFinishedTime"));
+		Assert.Equal("TIME: 00:0" + (int)GameGlobals.levelRaceDurationTime, Text("uiLabelFinishedTime"));
 		Assert.Equal("BEST: 00:0" + (int)GameGlobals.levelRaceDurationTime, Text("uiLabelBestTime"));
 		Assert.Equal(1, PlayerPrefs.GetInt("coins"));
 		Assert.NotNull(Active("sprite3Star"));
@@ -60,6 +58,7 @@ public class RaceJobTests : HostTest
 		Assert.Empty(Faults);
 
 		// After Rally, the next level needs more stars than one race gives.
+		PlayerPrefs.SetInt("BestTime_" + GameGlobals.gameName + "_RoundHill_0_2_0", 0);
 		Play("load Rally");
 		Race();
 		Play("wait 3.1");

@@ -76,17 +76,20 @@ public class RaceRuleTests : HostTest
 		for (int lap = 0; lap < 2; lap++)
 			for (int i = 1; i <= 6; i++) Play("wait 0.5", "trigger CheckPoint" + i);
 		Play("wait 3.1");
-		int time = 10000 - GameGlobals.playerScore;
+		float first = GameGlobals.levelRaceDurationTime;
+		int time = (int)first;
 		Assert.Equal(time, PlayerPrefs.GetInt(key));
 		Assert.Equal("BEST: 01:40", Host.Find("uiLabelBestTime").GetComponent<UILabel>().text);
 		Assert.Equal(1, Achievements.achivementLevel_TimeBandit);
 
-		PlayerPrefs.SetInt(key, 3);
-		Play("load RaceTrackWide", "wait 5.5");
+		// A slower race within the same whole second is no record.
+		Play("load RaceTrackWide", "wait 4.6");
 		for (int lap = 0; lap < 2; lap++)
 			for (int i = 1; i <= 6; i++) Play("wait 0.5", "trigger CheckPoint" + i);
 		Play("wait 3.1");
-		Assert.Equal(3, PlayerPrefs.GetInt(key));
+		Assert.True(GameGlobals.levelRaceDurationTime > first);
+		Assert.Equal(time, (int)GameGlobals.levelRaceDurationTime);
+		Assert.Equal(time, PlayerPrefs.GetInt(key));
 		Assert.Equal(1, PlayerPrefs.GetInt("numberOfLocalRecordsSet"));
 	}
 }

@@ -64,6 +64,29 @@ public class TrafficTests : HostTest
 	}
 
 	[Fact]
+	public void ACarSpawnedAtTheSecondToLastWaypointFacesTheLast()
+	{
+		Start("RoundHill");
+		Play("wait 0.1");
+		AISpawnHandler handler = Active("AISpawnHandler").GetComponent<AISpawnHandler>();
+		foreach (GameObject car in Cars("AICar")) { car.SetActive(false); car.tag = "AICar_Available"; }
+		Waypoint[] all = Field<Waypoint[]>(handler, "wayPoints");
+		Waypoint beforeLast = all[all.Length - 2], last = all[all.Length - 1];
+		// Three waypoints, the first across the track; only the middle one is free, a car stands at the last.
+		typeof(AISpawnHandler).GetField("wayPoints", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(handler, new[] { all[all.Length / 2], beforeLast, last });
+		GameObject blocker = Cars("AICar_Available")[0];
+		blocker.SetActive(true);
+		blocker.tag = "AICar";
+		blocker.transform.position = last.position;
+		GameGlobals.aiMinSpawnDistanceSqr = 0f;
+		for (int i = 0; i < 50 && Cars("AICar").Length < 2; i++)
+			typeof(AISpawnHandler).GetMethod("SpawnAIcar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(handler, null);
+		GameObject spawned = Cars("AICar").Single(c => c != blocker);
+		Assert.True((spawned.transform.position - beforeLast.position).sqrMagnitude < 0.01f);
+		Assert.True(Vector3.Dot(spawned.transform.forward, (last.position - beforeLast.position).normalized) > 0.99f);
+	}
+
+	[Fact]
 	public void CarsFarFromThePlayerGoBackToThePool()
 	{
 		Start("RoundHill");
@@ -92,6 +115,13 @@ public class TrafficTests : HostTest
 		Assert.True(ai.throttleInput < 0f);
 		Assert.True(ai.frontLeftWheel.brakeTorque > 0f);
 		Assert.Equal(0f, ai.frontLeftWheel.motorTorque);
+
+		// Right behind it, under 3 m: full brake.
+		ahead.transform.position = behind.transform.position + behind.transform.forward * 3f;
+		Play("wait 0.3");
+		Assert.True(ai.closestDistanceToObstacle < 3f);
+		Assert.Equal(-1f, ai.throttleInput);
+		Assert.Equal(10000f, ai.frontLeftWheel.brakeTorque);
 	}
 
 	[Theory]
