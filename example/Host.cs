@@ -152,7 +152,7 @@ public class Host
 
 	static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
-	/// <summary>The public fields of the object's components.</summary>
+	/// <summary>The public fields of the object's components, each renderer's colour and whether each sound plays.</summary>
 	public static string ShowObject(string path)
 	{
 		GameObject go = Find(path);
@@ -163,6 +163,8 @@ public class Host
 			sb.Append("  " + c.GetType().Name + ":");
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 				sb.Append(" " + f.Name + "=" + Describe(f.GetValue(c)));
+			if (c is Renderer renderer) sb.Append(" color=" + renderer.material.color);
+			if (c is AudioSource audio) sb.Append(" isPlaying=" + audio.isPlaying);
 			sb.Append('\n');
 		}
 		return sb.ToString();

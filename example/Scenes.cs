@@ -176,6 +176,7 @@ public static class Scenes
 		GameObject Car(string name)
 		{
 			var car = Obj(name, garageCars.transform);
+			car.tag = "Player";
 			Add<CarColorFK>(car).carRenderer = Add<MeshRenderer>(car);
 			return car;
 		}

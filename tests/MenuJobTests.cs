@@ -135,6 +135,12 @@ public class MenuJobTests : HostTest
 		Assert.NotNull(Active("uiPanelMain"));
 		Assert.Equal("STOOGE", PlayerPrefs.GetString("SelectedCar"));
 		Assert.Empty(Faults);
+
+		// The paint is kept: the garage car shows it after a restart.
+		Restart();
+		Start("MainMenu");
+		Play("wait 0.1");
+		Assert.Equal(Color.red, Active("EDY_Standard").GetComponent<Renderer>().materials[0].color);
 	}
 
 	[Fact]

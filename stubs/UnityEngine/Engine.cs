@@ -34,7 +34,8 @@ namespace Stubs
 		public static readonly List<string> Errors = new List<string>();
 		/// <summary>Runs after each frame's Update calls; the network stand-ins hang their message handling here.</summary>
 		public static event Action FrameHooks;
-		public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
+		/// <summary>What Application.platform reports: STUBS_PLATFORM, a RuntimePlatform name; unset, LinuxPlayer.</summary>
+		public static RuntimePlatform Platform = Enum.TryParse(Environment.GetEnvironmentVariable("STUBS_PLATFORM"), out RuntimePlatform named) ? named : RuntimePlatform.LinuxPlayer;
 		public static string DeviceFolder = Environment.GetEnvironmentVariable("STUBS_DEVICE") is string d && d.Length > 0 ? d : "device";
 
 		public static IEnumerable<GameObject> SceneObjects => sceneObjects.Where(g => !g.destroyed).ToArray();
