@@ -151,8 +151,8 @@ public class AI_BasicCar : MonoBehaviour {
 
 		// Update vehicle engine
 		if (throttleInput > 0) {
-			Accelerate ();
 			Break (0);
+			Accelerate ();
 		} else if (throttleInput < 0) {
 			// Dettach wheels from engine when breaking to not be forced forward
 			frontLeftWheel.motorTorque  = 0;
@@ -191,7 +191,8 @@ public class AI_BasicCar : MonoBehaviour {
 			closestDistanceToObstacle = 1000;
 			// Fire raycast
 			hitInfoForwardRay = Physics.RaycastAll(forwardRay , 10f);
-			// Runs at most four times a second; the distance is kept between tests.
+			// Runs at most four times a second; the distance is kept between tests. The hits come in
+			// no set order, so the nearest is kept.
 			for(int i = 0; i < hitInfoForwardRay.Length; i++) {
 				// Own colliders are skipped only when this script sits on the car's root object.
 				if (hitInfoForwardRay[i].collider.gameObject.transform.root.gameObject.GetInstanceID() == gameObject.GetInstanceID())
@@ -199,7 +200,7 @@ public class AI_BasicCar : MonoBehaviour {
 				    // Do nothing, own car
 				} else if (hitInfoForwardRay[i].collider.gameObject.transform.root.gameObject.tag == "AICar" || hitInfoForwardRay[i].collider.gameObject.transform.root.gameObject.tag == "Player")
 				{
-					closestDistanceToObstacle = hitInfoForwardRay[i].distance;
+					closestDistanceToObstacle = Mathf.Min(closestDistanceToObstacle, hitInfoForwardRay[i].distance);
 				}
 			}
 			timeLastRayTest = Time.time;
@@ -254,7 +255,7 @@ public class AI_BasicCar : MonoBehaviour {
 		}
 		
 		if(groundedRight) {
-			GetComponent<Rigidbody>().AddForceAtPosition(rightWheel.transform.up * -totalAntiRollForce,
+			GetComponent<Rigidbody>().AddForceAtPosition(rightWheel.transform.up * totalAntiRollForce,
 			                                       rightWheel.transform.position);
 		} 
 	}

@@ -108,6 +108,7 @@ public class AI_RaceCar_Edy : MonoBehaviour {
 			vehicleController.throttleInput = throttleInput;
 			vehicleController.brakeInput = 0f;
 		} else {
+			vehicleController.throttleInput = 0f;
 			vehicleController.brakeInput = throttleInput * -1f;
 		}
 	}
@@ -121,14 +122,15 @@ public class AI_RaceCar_Edy : MonoBehaviour {
 			closestDistanceToObstacle = 1000;
 			// Fire raycast
 			hitInfoForwardRay = Physics.RaycastAll(forwardRay , 5f);
-			// 5 m range, shorter than in AI_BasicCar.
+			// 5 m range, shorter than in AI_BasicCar. The hits come in no set order, so the nearest
+			// is kept.
 			for(int i = 0; i < hitInfoForwardRay.Length; i++) {
 				if (hitInfoForwardRay[i].collider.gameObject.transform.root.gameObject.GetInstanceID() == gameObject.GetInstanceID())
 				{
 				    // Do nothing, own car
 				} else if (hitInfoForwardRay[i].collider.gameObject.transform.root.gameObject.tag == "AICar" || hitInfoForwardRay[i].collider.gameObject.transform.root.gameObject.tag == "Player")
 				{
-					closestDistanceToObstacle = hitInfoForwardRay[i].distance;
+					closestDistanceToObstacle = Mathf.Min(closestDistanceToObstacle, hitInfoForwardRay[i].distance);
 				}
 			}
 			timeLastRayTest = Time.time;

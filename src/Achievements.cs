@@ -54,6 +54,7 @@ public static class Achievements {
         
         // The key must match the names read in LoadAchivements.
         PlayerPrefs.SetInt(achivementName, level);
+        LoadAchivements();
 
 		EventBuilder eventParams = new EventBuilder ()
 			.AddParam ("achievementName", achivementName)
@@ -61,8 +62,6 @@ public static class Achievements {
 				.AddParam ("achievementsTotalUnlocked", CountUnlockedAchivements ());
 		
 		DDNA.Instance.RecordEvent ("achievementCustom", eventParams);
-
-		LoadAchivements();
     }
 
     static public void CheckAchivementCompletedSinglePlayerRace()

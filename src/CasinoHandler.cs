@@ -152,6 +152,7 @@ public class CasinoHandler : MonoBehaviour
 
 			// player won something that is valuable
 			nameOfWonObject = wonGameObject.name.Replace("(Clone)",string.Empty);
+			lastIconIndexWheel1 = lastIconIndexWheel2 = lastIconIndexWheel3 = FindIndexWinnableObjects(nameOfWonObject);
 			Utils.DebugLog("Player won fake way: " + nameOfWonObject);
 		}
 		else if( !playerWon )

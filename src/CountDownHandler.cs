@@ -18,7 +18,7 @@ public class CountDownHandler : Photon.MonoBehaviour
 	public UILabel uiLabelWaitingForOpponent;
 
 	private double gameStartAtTime;
-	private double timeLastCount;
+	private double timeLastCount = double.MinValue;
 	private int counter = 3;
 
 
@@ -151,7 +151,7 @@ public class CountDownHandler : Photon.MonoBehaviour
 		// factor get equal timing on both apple please :)
 		photonView.RPC("LevelStartsAtTime", PhotonTargets.All, PhotonNetwork.time + ( 4 ) ); 
 		
-		Utils.DebugLog ("RPC SENT LevelStartsAtTime: " + PhotonNetwork.time + 4 );
+		Utils.DebugLog ("RPC SENT LevelStartsAtTime: " + (PhotonNetwork.time + 4) );
 	}
 	
 	[PunRPC]

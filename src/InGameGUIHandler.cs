@@ -93,7 +93,9 @@ public class InGameGUIHandler : MonoBehaviour
 		// speed label only updates once it is found.
 		if(vehicleController == null)
 		{
-			vehicleController = GameObject.FindGameObjectWithTag("Player").GetComponent<EVP.VehicleController>();
+			GameObject playerCar = GameObject.FindGameObjectWithTag("Player");
+			if(playerCar != null)
+				vehicleController = playerCar.GetComponent<EVP.VehicleController>();
 		}
 		else
 		{
@@ -404,10 +406,10 @@ public class InGameGUIHandler : MonoBehaviour
 			else
 			{
 				uiLabelLapCompleted.text = "FINISHED";
+				// The 3 second delay lets the lap label tween play before the finish panel replaces
+				// the HUD. Online, Update opens the multiplayer finish screen instead.
+				Invoke("OnFinish", 3f);
 			}
-			// The 3 second delay lets the lap label tween play before the finish panel replaces
-			// the HUD.
-			Invoke("OnFinish", 3f);
 		}
 		else if(lapsLeft == 1)
 		{

@@ -82,7 +82,7 @@ public class NetworkCarHandler : Photon.MonoBehaviour {
 			}
 
 			actualRotation = Quaternion.Lerp(transform.rotation,networkRotation,Time.deltaTime*lerpSmoothness);
-			actualVelocity = Vector3.Lerp(myRigidBody.velocity, networkVelocity, lerpSmoothness*Time.deltaTime*lerpSmoothness);
+			actualVelocity = Vector3.Lerp(myRigidBody.velocity, networkVelocity, Time.deltaTime*lerpSmoothness);
 			actualAngularVelocity = Vector3.Lerp(myRigidBody.angularVelocity, networkAngularVelocity, Time.deltaTime*lerpSmoothness);
 			myRigidBody.velocity = actualVelocity;
 			myRigidBody.angularVelocity = actualAngularVelocity;
@@ -111,7 +111,7 @@ public class NetworkCarHandler : Photon.MonoBehaviour {
 					rotationDir = -1;
 				}
 				
-				float rotationAngle = rotationDir * myRigidBody.velocity.sqrMagnitude * 150 * Time.deltaTime;
+				float rotationAngle = rotationDir * myRigidBody.velocity.magnitude * 150 * Time.deltaTime;
 				wheelFR.Rotate(rotationAxis, rotationAngle);
 				wheelFL.Rotate(rotationAxis, rotationAngle);
 				wheelRR.Rotate(rotationAxis, rotationAngle);

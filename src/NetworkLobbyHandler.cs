@@ -117,6 +117,7 @@ public class NetworkLobbyHandler : Photon.MonoBehaviour {
 	
 	void OnPhotonPlayerDisconnected(PhotonPlayer otherPhotonPlayer) {
 		Utils.DebugLog("PUN: OnPhotonPlayerDisconnected playerName:"+otherPhotonPlayer.name);
+		CancelInvoke("SendStartLevelCommand");
 	}
 	
 	void OnPhotonPlayerConnected(PhotonPlayer otherPhotonPlayer) {
@@ -127,6 +128,8 @@ public class NetworkLobbyHandler : Photon.MonoBehaviour {
 		if (PhotonNetwork.isMasterClient) {
 			
 			Invoke("SendStartLevelCommand",5.0f);
+			CancelInvoke("UpdateTextCounter");
+			isCounterStarted = false;
 
 			uiPanelConnect.gameObject.SetActive(false);
 			uiPanelVS.gameObject.SetActive(true);
@@ -198,6 +201,8 @@ public class NetworkLobbyHandler : Photon.MonoBehaviour {
 	
 	public void Disconnect() {
 		PhotonNetwork.Disconnect();
+		CancelInvoke();
+		isCounterStarted = false;
 		
 		uiLabelConnectionStatusBig.gameObject.SetActive(false);
 		uiButtonConnect.gameObject.SetActive(true);

@@ -116,9 +116,11 @@ public class OnlineTests : HostTest
 		GameObject rival = Engine.SceneObjects.Single(g => g.tag == "NetworkCar");
 		Assert.False(rival.GetPhotonView().isMine);
 
+		int coins = PlayerPrefs.GetInt("coins");
 		for (int lap = 0; lap < 2; lap++)
 			for (int i = 1; i <= Scenes.CheckPointCount; i++) Play("wait 0.2", "trigger CheckPoint" + i);
 		WaitFor(() => Text("uiLabelWonLost_Multiplayer") == "You WON VS Bob");
+		Assert.Equal(coins, PlayerPrefs.GetInt("coins"));
 		WaitFor(() => Text("uiLabelRank_Multiplayer") == "RANK: 1");
 		WaitForOther("You LOST VS Ann", "RANK: 2");
 	}
@@ -133,11 +135,23 @@ public class OnlineTests : HostTest
 		Assert.StartsWith(SystemInfo.deviceUniqueIdentifier, PhotonNetwork.room.name);
 		Assert.Equal(2, PhotonNetwork.room.maxPlayers);
 
-		using var second = new RawPlayer();
+		UILabel status = Active("uiPanelMultiplayerLobby").GetComponent<NetworkLobbyHandler>().uiLabelConnectionStatusBig;
+
+		var second = new RawPlayer();
 		Assert.Equal("joined", second.Ask("joinRandom"));
 		WaitFor(() => PhotonNetwork.otherPlayers.Length == 1 && !PhotonNetwork.room.open);
 		using var third = new RawPlayer();
 		Assert.Equal("joinRandomFailed", third.Ask("joinRandom"));
+
+		// The search counter stops once an opponent is found; an opponent who leaves before the start starts no race.
+		string searched = status.text;
+		second.Dispose();
+		WaitFor(() => PhotonNetwork.otherPlayers.Length == 0);
+		Play("wait 6");
+		for (int f = 0; f < 50; f++) { Play("wait 0.02"); System.Threading.Thread.Sleep(15); }
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Null(Active("uiPanelLoading"));
+		Assert.Equal(searched, status.text);
 	}
 
 	[Fact]

@@ -72,7 +72,7 @@ public class RaceRuleTests : HostTest
 		string key = "BestTime_" + GameGlobals.gameName + "_RaceTrackWide_0_2_0";
 		PlayerPrefs.SetInt(key, 100);
 		Start("RaceTrackWide");
-		Play("wait 5.5");
+		Play("wait 4.5");
 		for (int lap = 0; lap < 2; lap++)
 			for (int i = 1; i <= 6; i++) Play("wait 0.5", "trigger CheckPoint" + i);
 		Play("wait 3.1");

@@ -22,6 +22,8 @@ public class TrafficTests : HostTest
 			Assert.True((car.transform.position - player).sqrMagnitude >= 15f * 15f);
 			Assert.DoesNotContain(active, other => other != car && (other.transform.position - car.transform.position).sqrMagnitude < 1f);
 		}
+		// Before the start, a car that would drive is held by its brakes.
+		Assert.Equal(100f, active.Select(c => c.GetComponent<AI_BasicCar>()).First(a => a.throttleInput > 0f).frontLeftWheel.brakeTorque);
 
 		Play("wait 8");
 		AI_BasicCar ai = Cars("AICar").First().GetComponent<AI_BasicCar>();
@@ -38,6 +40,15 @@ public class TrafficTests : HostTest
 		Play("wait 3");
 		Assert.True(race.throttleInput > 0f || race.speed > 0f);
 		Assert.True((race.transform.position - start).magnitude > 5f);
+		// A car right ahead: it brakes and lets go of the throttle.
+		for (int f = 0; f < 15; f++)
+		{
+			GameGlobals.playerCar.transform.position = race.transform.position + race.transform.forward * 5f;
+			Play("wait 0.02");
+		}
+		EVP.VehicleController controller = race.GetComponent<EVP.VehicleController>();
+		Assert.True(controller.brakeInput > 0f);
+		Assert.Equal(0f, controller.throttleInput);
 
 		GameGlobals.gameType = GameGlobals.GameType.Multiplayer;
 		Play("load RaceTrackWide", "wait 0.1");
@@ -116,8 +127,10 @@ public class TrafficTests : HostTest
 		Assert.True(ai.frontLeftWheel.brakeTorque > 0f);
 		Assert.Equal(0f, ai.frontLeftWheel.motorTorque);
 
-		// Right behind it, under 3 m: full brake.
+		// Right behind it, under 3 m, and another car farther on: full brake, whatever order the hits come in.
 		ahead.transform.position = behind.transform.position + behind.transform.forward * 3f;
+		cars[2].transform.position = behind.transform.position + behind.transform.forward * 8f;
+		cars[2].transform.rotation = behind.transform.rotation;
 		Play("wait 0.3");
 		Assert.True(ai.closestDistanceToObstacle < 3f);
 		Assert.Equal(-1f, ai.throttleInput);

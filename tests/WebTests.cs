@@ -106,7 +106,8 @@ public class WebTests : HostTest
 	{
 		Assert.False(FeedbackHandler.SendFeedback("offline"));
 		Serve();
-		Assert.True(FeedbackHandler.SendFeedback("Great game"));
+		Assert.True(FeedbackHandler.SendFeedback("Fast & fun = 5/5"));
+		Assert.Equal("Fast & fun = 5/5", server.feedback.Single());
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the studio's web services (API_General.asmx and the feedback page), on loopback. It
-// keeps scores per game name and player id in memory and answers in the shapes the game's parsers read.
+// keeps scores per game name and player id, and the feedback texts, in memory and answers in the
+// shapes the game's parsers read.
 using System.Net;
 using System.Text;
 
@@ -14,6 +15,8 @@ public sealed class WebServices : IDisposable
 	readonly HttpListener listener = new HttpListener();
 	readonly Dictionary<string, Dictionary<string, Score>> games = new Dictionary<string, Dictionary<string, Score>>();
 	readonly string alert;
+	/// <summary>Each feedback text received, in order.</summary>
+	public readonly List<string> feedback = new List<string>();
 
 	/// <summary>alert is "ID|text" (one-character id), or null for none.</summary>
 	public WebServices(int port, string alert)
@@ -96,7 +99,9 @@ public sealed class WebServices : IDisposable
 				return "OK|" + string.Join("|", rows) + "|";
 			}
 			case "SendEmailAlert":
+				return "OK";
 			case "API_SetFeedback.aspx":
+				feedback.Add(f["Feedback"]);
 				return "OK";
 			default:
 				return "unknown method " + method;

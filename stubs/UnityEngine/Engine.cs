@@ -300,13 +300,16 @@ namespace Stubs
 		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) =>
 			invokes.Add((owner, method, Time.time + time, repeat));
 
+		/// <summary>Drops the owner's pending invokes of that method, or all of them for null.</summary>
+		internal static void CancelInvoke(MonoBehaviour owner, string method) =>
+			invokes.RemoveAll(inv => inv.owner == owner && (method == null || inv.method == method));
+
 		static void RunInvokes()
 		{
 			foreach (var inv in invokes.ToArray())
 			{
 				if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
-				if (Time.time < inv.due) continue;
-				invokes.Remove(inv);
+				if (Time.time < inv.due || !invokes.Remove(inv)) continue;
 				if (inv.repeat > 0) invokes.Add((inv.owner, inv.method, inv.due + inv.repeat, inv.repeat));
 				Call(inv.owner, inv.method, Array.Empty<object>());
 			}

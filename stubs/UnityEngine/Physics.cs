@@ -130,13 +130,13 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			RaycastHit[] hits = Cast(new Ray(origin, direction), maxDistance, layerMask);
-			hitInfo = hits.FirstOrDefault();
+			hitInfo = hits.OrderBy(h => h.distance).FirstOrDefault();
 			return hits.Length > 0;
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => Cast(ray, maxDistance, DefaultRaycastLayers);
 
-		/// <summary>Hits on the enabled box colliders of active objects, nearest first; wheel colliders are not hit.</summary>
+		/// <summary>Hits on the enabled box colliders of active objects, in scene order as the engine sets none; wheel colliders are not hit.</summary>
 		static RaycastHit[] Cast(Ray ray, float maxDistance, int layerMask)
 		{
 			Vector3 d = ray.direction.normalized;
@@ -154,7 +154,7 @@ namespace UnityEngine
 					if (hit) hits.Add(new RaycastHit { distance = tMin, point = ray.origin + d * tMin, collider = c });
 				}
 			}
-			return hits.OrderBy(h => h.distance).ToArray();
+			return hits.ToArray();
 		}
 
 		static bool Slab(float origin, float dir, float half, ref float tMin, ref float tMax)
