@@ -137,7 +137,7 @@ public class OnlineTests : HostTest
 
 		UILabel status = Active("uiPanelMultiplayerLobby").GetComponent<NetworkLobbyHandler>().uiLabelConnectionStatusBig;
 
-		var second = new RawPlayer();
+		using var second = new RawPlayer();
 		Assert.Equal("joined", second.Ask("joinRandom"));
 		WaitFor(() => PhotonNetwork.otherPlayers.Length == 1 && !PhotonNetwork.room.open);
 		using var third = new RawPlayer();
