@@ -85,7 +85,7 @@ public class AI_BasicCar : MonoBehaviour {
 	}
 
 	void Accelerate() {
-		if (GameGlobals.levelState == (int)GameGlobals.LevelState.ingame) {
+		if (GameGlobals.levelState == GameGlobals.LevelState.ingame) {
 			// Each call closes a deltaTime fraction of the gap to maxTorque. With a 0.02 s step
 			// that is 2% per step.
 			desiredTorque = Mathf.Lerp(desiredTorque, maxTorque, Time.deltaTime);

@@ -37,7 +37,7 @@ public class AI_RaceCar_Edy : MonoBehaviour {
 	public float closestDistanceToObstacle = 1000;
 	
 	void Start (){	
-		if (GameGlobals.gameType != (int)GameGlobals.GameType.race)
+		if (GameGlobals.gameType != GameGlobals.GameType.race)
 		{
 			Utils.DebugLog ("Destroying race AI, not used in this game mode!");
 			// Destroy takes effect at the end of the frame, so the rest of Start still runs and
@@ -98,7 +98,7 @@ public class AI_RaceCar_Edy : MonoBehaviour {
 	    }
 
 		// Remove throttle and steer if at countdown or game has ended
-		if (GameGlobals.levelState != (int)GameGlobals.LevelState.ingame) {
+		if (GameGlobals.levelState != GameGlobals.LevelState.ingame) {
 			// During countdown or after the finish, throttle and brake are both released.
 			throttleInput = 0f;
 		}            

@@ -12,7 +12,7 @@ public class FeedbackHandler
         // build the uri
         string tmpSendTo = "http://www.feedback.example/API_SetFeedback.aspx?GameName=TrafficRace3D2_" + Application.platform.ToString() + 
                     "&Name=na&Email=na&Feedback=" + WWW.EscapeURL(text) +
-                    "&PlayerUniqueId=" + SystemInfo.deviceUniqueIdentifier.ToString() +
+                    "&PlayerUniqueId=" + SystemInfo.deviceUniqueIdentifier +
                     "&NumberOfTimesPlayed=" + GameGlobals.numberOfTimesPlayed + "" +
                     "&FreeVersion=" + 1 +
                     "&HackingThis=IsNotVeryHardSoWhyTry";

@@ -38,7 +38,7 @@ public class HallOfFame : MonoBehaviour
 			foreach(HighScoreListItem highScoreItem in this.highScoreList)
 			{
 				// Instantiate
-				GameObject itemGUI = (GameObject)NGUITools.AddChild(this.uiHighScoreGrid.gameObject, this.highScoreItemGameObject);
+				GameObject itemGUI = NGUITools.AddChild(this.uiHighScoreGrid.gameObject, this.highScoreItemGameObject);
 				UILabel[] labels = itemGUI.GetComponentsInChildren<UILabel>();
 				
 				index++;

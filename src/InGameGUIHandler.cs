@@ -261,7 +261,7 @@ public class InGameGUIHandler : MonoBehaviour
 
 		// playerScore is stored as 10000 minus the race time in seconds, so a score of 9880 gives
 		// 120 seconds, shown as "02:00".
-		int time = int.Parse((10000 - int.Parse(GameGlobals.playerScore.ToString())).ToString());
+		int time = 10000 - GameGlobals.playerScore;
 
 		uiLabelFinishedTime.text = "TIME: " + (time/60).ToString("00") + ":" + (time%60).ToString("00");
 		Utils.DebugLog("Time Label:" + "BestTime_" + GameGlobals.gameAndLevelName);
@@ -338,7 +338,7 @@ public class InGameGUIHandler : MonoBehaviour
 				uiSpriteOpponentFlag.spriteName = "se";
 			}
 
-			int time = int.Parse((10000 - int.Parse(GameGlobals.playerScore.ToString())).ToString());
+			int time = 10000 - GameGlobals.playerScore;
 			uiLabelFinishedTime_Multiplayer.text = "TIME: " + (time/60).ToString("00") + ":" + (time%60).ToString("00");
 
 			if(PlayerPrefs.HasKey("BestTime_" + GameGlobals.gameAndLevelName))
