@@ -256,7 +256,7 @@ public static class GameGlobals
 
         if (Application.loadedLevelName == "RoundHill")
         {
-            if (gameType == 0)
+            if (gameType == GameType.SinglePlayer)
                 aiNumberOfCarsToSpawn = 20;
             else
                 aiNumberOfCarsToSpawn = 0;
@@ -273,7 +273,7 @@ public static class GameGlobals
         }
         else if (Application.loadedLevelName == "Rally")
         {
-            if (gameType == 0)
+            if (gameType == GameType.SinglePlayer)
                 aiNumberOfCarsToSpawn = 10;
             else
                 aiNumberOfCarsToSpawn = 0;
@@ -359,7 +359,7 @@ public static class GameGlobals
         }
 
         // Analytics
-        if (gameType == 3)
+        if (gameType == GameType.Multiplayer)
         {                                      // missionStarted trial race
 
             DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordEvent("missionStarted", new DeltaDNA.EventBuilder().AddParam("missionName", "m_" + Application.loadedLevelName).AddParam("isTutorial", false));
@@ -383,7 +383,7 @@ public static class GameGlobals
         Utils.DebugLog("Start Race!");
         Utils.DebugLog("*** GAME MODE: " + gameType + " ***");
 
-        levelState = 1;
+        levelState = LevelState.ingame;
         levelStartTime = Time.time;
     }
 
@@ -395,14 +395,14 @@ public static class GameGlobals
         levelRaceDurationTime = levelEndTime - levelStartTime;
 
         // Achievements completion (only for normal races, not trial race)
-        if (gameType != 3)
+        if (gameType != GameType.Multiplayer)
         {
             Achievements.CheckAchivementCompletedSinglePlayerRace();
         }
 
         // Calc points
         playerScore = 10000 - (int)levelRaceDurationTime;
-        levelState = 2;
+        levelState = LevelState.Finished;
 
         // missionCompleted
         DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordEvent("missionCompleted", new DeltaDNA.EventBuilder().AddParam("missionName", Application.loadedLevelName).AddParam("isTutorial", false));

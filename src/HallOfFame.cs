@@ -62,7 +62,7 @@ public class HallOfFame : MonoBehaviour
 					
 					if(ui.gameObject.name == "TimeLabel")
 					{
-						if(GameGlobals.gameType == 3)
+						if(GameGlobals.gameType == GameGlobals.GameType.Multiplayer)
 						{
 							ui.text = highScoreItem.playerScore; // No processing needed, we display the time straight
 						}
@@ -106,7 +106,7 @@ public class HallOfFame : MonoBehaviour
 	{
 		WWWForm form = new WWWForm();
 		
-		if(GameGlobals.gameType == 3)
+		if(GameGlobals.gameType == GameGlobals.GameType.Multiplayer)
 		{
 			form.AddField("gameName", GameGlobals.gameName);
 		}

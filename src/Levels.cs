@@ -67,7 +67,7 @@ public static class Levels
 		// GAME ANALYTICS
 		string gameAndLevelName_ = GameGlobals.gameName + "_" + 
 			levelName + "_" +  
-				0 + "_" +  // Normal game type
+				GameGlobals.GameType.SinglePlayer + "_" +  // Normal game type
 					Levels.GetNumberOfLaps(levelName) + "_" + 
 					0; // No reverse mode
 		

@@ -51,7 +51,7 @@ public class MusicHandler : MonoBehaviour
 		}
 
 		// Never random start during game play
-		if(this.audioSources[this.index].isPlaying == false && GameGlobals.levelState == 1 && isMusicEnabled) 
+		if(this.audioSources[this.index].isPlaying == false && GameGlobals.levelState == GameGlobals.LevelState.ingame && isMusicEnabled) 
 		{
 			this.index++;
 			if(this.index > this.audioSources.Length - 1)

@@ -40,7 +40,7 @@ public class NetworkCarHandler : Photon.MonoBehaviour {
 	void Start () {
 		Utils.DebugLog("GameGlobals.gameType is "+GameGlobals.gameType);
 		
-		if (GameGlobals.gameType != 3 || Application.loadedLevelName == "MainMenu") {
+		if (GameGlobals.gameType != GameGlobals.GameType.Multiplayer || Application.loadedLevelName == "MainMenu") {
 			this.enabled = false; return;
 		}
 		
@@ -69,7 +69,7 @@ public class NetworkCarHandler : Photon.MonoBehaviour {
 
 	void Update () {
 		if (photonView.isMine) {
-			if (GameGlobals.levelState == 2 && !GameGlobals.isFinishedCommandSent) {
+			if (GameGlobals.levelState == GameGlobals.LevelState.Finished && !GameGlobals.isFinishedCommandSent) {
 				photonView.RPC("FinishedRace", PhotonTargets.All, SystemInfo.deviceUniqueIdentifier);
 				GameGlobals.isFinishedCommandSent = true;
 			}
@@ -134,7 +134,7 @@ public class NetworkCarHandler : Photon.MonoBehaviour {
 			GameGlobals.isFinishedCommandSent = true;
 
 			//quick hack to make sure next scene is loaded immediately
-			GameGlobals.levelState = 2;
+			GameGlobals.levelState = GameGlobals.LevelState.Finished;
 
 			//only master client needs to send multiplayer result
 			if (PhotonNetwork.isMasterClient) {

@@ -18,7 +18,7 @@ public class PlayerSpawnHandler : MonoBehaviour {
 
 	void Start() {
 		GameObject spawnedCar = null;
-		if (GameGlobals.gameType == 3) {
+		if (GameGlobals.gameType == GameGlobals.GameType.Multiplayer) {
 
 
 			if (!PhotonNetwork.isMasterClient) {

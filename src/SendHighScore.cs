@@ -7,7 +7,7 @@ public class SendHighScore : MonoBehaviour
 	
 	void Start () 
 	{
-		if(GameGlobals.gameType == 3)
+		if(GameGlobals.gameType == GameGlobals.GameType.Multiplayer)
 		{
 			this.enabled = false;
 		}
@@ -17,7 +17,7 @@ public class SendHighScore : MonoBehaviour
 	
 	public void Send()
 	{
-		if(GameGlobals.gameType != 3)
+		if(GameGlobals.gameType != GameGlobals.GameType.Multiplayer)
 		{
 			StartCoroutine("SendHighScoreCo");
 		}
