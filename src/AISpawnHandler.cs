@@ -113,7 +113,6 @@ public class AISpawnHandler : MonoBehaviour {
             spawnMinSqrd = 15.0f * 15.0f; // Close spawn distance
         }
         bool bDrivingForward = true;
-        bDrivingForward = true;
 
         // The upper bound is exclusive and waypoint 0 is never picked, so the route needs at least
         // two waypoints.

@@ -8,11 +8,6 @@ public class MusicHandler : MonoBehaviour
 
 	private int index = 0;
 
-	public MusicHandler()
-	{
-
-	}
-
 	
 	void Start () 
 	{

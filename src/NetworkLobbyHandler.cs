@@ -64,14 +64,12 @@ public class NetworkLobbyHandler : Photon.MonoBehaviour {
 	}
 
 	public void OnAddFriendsTwitterClicked(){
-		string url;
-		url = "https://twitter.com/intent/tweet?text=I challenge you to an online race! Dare to accept or are u too chicken? &hashtags=TrafficRace3D2&url=" + WWW.EscapeURL("https://goo.gl/2GzrWV");
+		string url = "https://twitter.com/intent/tweet?text=I challenge you to an online race! Dare to accept or are u too chicken? &hashtags=TrafficRace3D2&url=" + WWW.EscapeURL("https://goo.gl/2GzrWV");
 		Application.OpenURL(url);
 	}
 
 	public void OnAddFriendsEmailClicked(){
-		string url;
-		url = "mailto:?subject=" + "I%20challenge%20you%20to%20an%20online%20race!" + "&body=" + "Download%20Traffic%20Race%203D%202%20now!%20%20%20"+ WWW.EscapeURL("https://goo.gl/2GzrWV");
+		string url = "mailto:?subject=" + "I%20challenge%20you%20to%20an%20online%20race!" + "&body=" + "Download%20Traffic%20Race%203D%202%20now!%20%20%20"+ WWW.EscapeURL("https://goo.gl/2GzrWV");
 		Application.OpenURL(url);
 	}
 

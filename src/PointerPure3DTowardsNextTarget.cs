@@ -23,7 +23,7 @@ public class PointerPure3DTowardsNextTarget : MonoBehaviour {
 	void Start () {
 		
 		mainCamera = GameGlobals.mainCamera.GetComponent("Camera") as Camera;
-		uiCamera = (uiCamera = GameObject.Find("UICamera").GetComponent("Camera") as Camera);
+		uiCamera = GameObject.Find("UICamera").GetComponent("Camera") as Camera;
 		
 		ownRenderer = gameObject.GetComponent<MeshRenderer>();
 		
@@ -75,7 +75,7 @@ public class PointerPure3DTowardsNextTarget : MonoBehaviour {
 		    float angle = Mathf.DeltaAngle(wantAngle, currentAngle);
 
 		    // Rotates about the downward axis by that gap, then tilts 20 degrees about X.
-		    transform.gameObject.transform.rotation = Quaternion.AngleAxis(angle, new Vector3(0, -1, 0)) * Quaternion.AngleAxis(20, new Vector3(1, 0, 0));
+		    transform.rotation = Quaternion.AngleAxis(angle, new Vector3(0, -1, 0)) * Quaternion.AngleAxis(20, new Vector3(1, 0, 0));
 
 		}
 		else{

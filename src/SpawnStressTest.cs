@@ -8,7 +8,7 @@ public class SpawnStressTest : MonoBehaviour {
 
 	void Start () {
 		for (int i=0; i<numberOfObjectsToSpawn; i++) {
-			GameObject spawnedCar = (GameObject)Object.Instantiate(gameObjectToSpawn, new Vector3(transform.position.x - (spacingX*i), transform.position.y, transform.position.z), transform.rotation);
+			Object.Instantiate(gameObjectToSpawn, new Vector3(transform.position.x - (spacingX*i), transform.position.y, transform.position.z), transform.rotation);
 		}
 	}
 
