@@ -94,11 +94,11 @@ public class AI_BasicCar : MonoBehaviour {
 			rearLeftWheel.motorTorque = desiredTorque;
 			rearRightWheel.motorTorque = desiredTorque;
 		} else {
-			Break (100);
+			Brake (100);
 		}
 	}
 
-	void Break(float amount ) {
+	void Brake(float amount ) {
 		frontLeftWheel.brakeTorque = amount;
 		frontRightWheel.brakeTorque = amount;
 		rearLeftWheel.brakeTorque = amount;
@@ -151,24 +151,24 @@ public class AI_BasicCar : MonoBehaviour {
 
 		// Update vehicle engine
 		if (throttleInput > 0) {
-			Break (0);
+			Brake (0);
 			Accelerate ();
 		} else if (throttleInput < 0) {
-			// Dettach wheels from engine when breaking to not be forced forward
+			// Dettach wheels from engine when braking to not be forced forward
 			frontLeftWheel.motorTorque  = 0;
 			frontRightWheel.motorTorque = 0;
 			rearLeftWheel.motorTorque   = 0;
 			rearRightWheel.motorTorque  = 0;
 			// Brake!
-			Break (10000 * System.Math.Abs(throttleInput));
+			Brake (10000 * System.Math.Abs(throttleInput));
 		}
 		else {
-			// release engine and breaks
+			// release engine and brakes
 			frontLeftWheel.motorTorque  = 0;
 			frontRightWheel.motorTorque = 0;
 			rearLeftWheel.motorTorque   = 0;
 			rearRightWheel.motorTorque  = 0;
-			Break (0);
+			Brake (0);
 		}
 
 

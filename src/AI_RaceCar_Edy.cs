@@ -103,7 +103,7 @@ public class AI_RaceCar_Edy : MonoBehaviour {
 			throttleInput = 0f;
 		}            
 
-		// Update vehicle engine and breaks
+		// Update vehicle engine and brakes
 		if (throttleInput >= 0f) {
 			vehicleController.throttleInput = throttleInput;
 			vehicleController.brakeInput = 0f;

@@ -151,30 +151,30 @@ public class HallOfFame : MonoBehaviour
 				if(textFromWebserverList[i].Contains("name=") == true)
 				{
 					// Now we got the fields of the row, i.e. "name=...", "points=...", "unique=..." and "country=..."
-					string[] dataListDivided2 = textFromWebserverList[i].Split(';');
+					string[] rowFields = textFromWebserverList[i].Split(';');
 					string playerName = string.Empty;
 					string playerPoints = string.Empty;
 					string playerCountry = string.Empty;
 					string playerUniqueID = string.Empty;
 					
-					for(int j = 0; j < dataListDivided2.Length; j++)
+					for(int j = 0; j < rowFields.Length; j++)
 					{
-						if(dataListDivided2[j].Contains("name=") == true)
+						if(rowFields[j].Contains("name=") == true)
 						{
-							playerName = dataListDivided2[j].Split('=')[1];
+							playerName = rowFields[j].Split('=')[1];
 						}
-						else if(dataListDivided2[j].Contains("points=") == true)
+						else if(rowFields[j].Contains("points=") == true)
 						{
-							playerPoints = dataListDivided2[j].Split('=')[1];
+							playerPoints = rowFields[j].Split('=')[1];
 						}
-						else if(dataListDivided2[j].Contains("unique=") == true)
+						else if(rowFields[j].Contains("unique=") == true)
 						{
-							playerUniqueID = dataListDivided2[j].Split('=')[1];
+							playerUniqueID = rowFields[j].Split('=')[1];
 						}
 						
-						else if(dataListDivided2[j].Contains("country=") == true)
+						else if(rowFields[j].Contains("country=") == true)
 						{
-							playerCountry = dataListDivided2[j].Split('=')[1];
+							playerCountry = rowFields[j].Split('=')[1];
 						}
 						
 						

@@ -25,9 +25,9 @@ public class MainMenuAchievementHandler : MonoBehaviour {
 		yellow = Utils.HexToColor("F0FF00FF");
 		green = Utils.HexToColor("13FF00FF");
 		
-		driverLicenseSprite.color = SetColor(Achievements.achivementLevel_DriverLicense);
-		welcomeBackSprite.color = SetColor(Achievements.achivementLevel_WelcomeBack);
-		timeBanditSprite.color = SetColor(Achievements.achivementLevel_TimeBandit);
+		driverLicenseSprite.color = GetColor(Achievements.achivementLevel_DriverLicense);
+		welcomeBackSprite.color = GetColor(Achievements.achivementLevel_WelcomeBack);
+		timeBanditSprite.color = GetColor(Achievements.achivementLevel_TimeBandit);
 
 
 	}
@@ -36,7 +36,7 @@ public class MainMenuAchievementHandler : MonoBehaviour {
 	}
 	
 	
-	Color SetColor(int level){
+	Color GetColor(int level){
 		
 		if(level == 0){return grey;}
 		if(level == 1){return red;}

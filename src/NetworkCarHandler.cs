@@ -30,7 +30,7 @@ public class NetworkCarHandler : Photon.MonoBehaviour {
 	private Vector3 localRigidbodyVelocity;
 	private Vector3 differencePositionActualVSNetwork;
 	
-	private bool isBreakLightsOn;
+	private bool isBrakeLightsOn;
 	private string playerMatchOutComeData = string.Empty;
 
 	private Vector3 rotationAxis = new Vector3(1,0,0);
